@@ -1,0 +1,13 @@
+<?php
+
+namespace App\Providers;
+
+use Illuminate\Support\ServiceProvider;
+
+class ObserverProvider extends ServiceProvider
+{
+    public function boot()
+    {
+        //<------ observer↑
+    }
+}

@@ -1,0 +1,11 @@
+namespace Build.Models
+{
+    public class Module
+    {
+        public enum BuildEnum
+        {
+            No,
+            Yes
+        }
+    }
+}
