@@ -266,13 +266,15 @@ namespace Build.Laravel.Windows
                 "              data:\r\n" +
                 "                $ref: \"#/definitions/" + moduleCollection.moduleObject.name + "\"\r\n" +
                 "            example:";
-            // Unlike index, show and update, this example has no Storage branch, so a Storage
-            // field falls through to the default case and is written under its bare name with a
-            // "-" example value.
             moduleCollection.fieldObjects.ForEach(fo =>
             {
                 switch (fo.type)
                 {
+                    case Field.TypeEnum.Storage:
+                        pathsStoreString += "\r\n" +
+                            "              " + fo.name + ": http//hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
+                            "              " + fo.name + "_format: png";
+                        break;
                     case Field.TypeEnum.Timestamps:
                         pathsStoreString += "\r\n" +
                             "              created_at: " + GetFieldExample(fo.type) + "\r\n" +
@@ -348,8 +350,7 @@ namespace Build.Laravel.Windows
 
         static string GetPathsUpdate(ModuleCollection moduleCollection)
         {
-            // The PUT block uses the same parameter and example rules as POST, except that its
-            // example also renders Storage fields.
+            // The PUT block uses the same parameter and example rules as POST.
             string pathsStoreString = "\r\n" +
                 "    put:\r\n" +
                 "      tags:\r\n" +

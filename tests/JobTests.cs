@@ -118,6 +118,7 @@ namespace Build.Tests
             AssertAbove(yaml, "\nparameters:", "  UserAddressPayStatus:\r\n", "#<------ parameters↑");
             AssertAbove(yaml, "\ndefinitions:", "  UserAddressPayStatusEnum:\r\n", "#<------ definitions↑");
             Assert.Contains("        $ref: \"#/definitions/User\"", yaml);
+            Assert.DoesNotContain(": -\r\n", yaml);
         }
 
         // The rules the jobs rest on -----------------------------------------
