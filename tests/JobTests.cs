@@ -1,7 +1,6 @@
 using Build.Laravel.Windows;
 using Build.Models;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
