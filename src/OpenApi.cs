@@ -163,7 +163,9 @@ namespace Build.Laravel.Windows
                 "            type: object\r\n" +
                 "            properties:\r\n" +
                 "              data:\r\n" +
-                "                $ref: \"#/definitions/" + moduleCollection.moduleObject.name + "\"\r\n" +
+                "                type: array\r\n" +
+                "                items:\r\n" +
+                "                  $ref: \"#/definitions/" + moduleCollection.moduleObject.name + "\"\r\n" +
                 "              links:\r\n" +
                 "                $ref: \"#/definitions/Links\"\r\n" +
                 "              meta:\r\n" +
@@ -178,7 +180,7 @@ namespace Build.Laravel.Windows
                 {
                     case Field.TypeEnum.Storage:
                         pathsIndexString += "\r\n" +
-                            "                  " + fo.name + ": http//hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
+                            "                  " + fo.name + ": http://hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
                             "                  " + fo.name + "_format: png";
                         break;
                     case Field.TypeEnum.Timestamps:
@@ -272,7 +274,7 @@ namespace Build.Laravel.Windows
                 {
                     case Field.TypeEnum.Storage:
                         pathsStoreString += "\r\n" +
-                            "              " + fo.name + ": http//hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
+                            "              " + fo.name + ": http://hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
                             "              " + fo.name + "_format: png";
                         break;
                     case Field.TypeEnum.Timestamps:
@@ -296,12 +298,18 @@ namespace Build.Laravel.Windows
         }
 
         /// <summary>
-        /// Opens the "/{id}" path key, which the put and delete blocks then extend.
+        /// Opens the "/{id}" path key with its id path parameter, which the put and delete
+        /// blocks then extend and share.
         /// </summary>
         static string GetPathsShow(ModuleCollection moduleCollection)
         {
             string pathsShowString = "\r\n" +
                 "  /" + Helper.MakeSnakelike(moduleCollection.moduleObject.name) + "/{id}:\r\n" +
+                "    parameters:\r\n" +
+                "      - name: id\r\n" +
+                "        in: path\r\n" +
+                "        required: true\r\n" +
+                "        type: integer\r\n" +
                 "    get:\r\n" +
                 "      tags:\r\n" +
                "        - " + moduleCollection.moduleObject.name + "\r\n" +
@@ -325,7 +333,7 @@ namespace Build.Laravel.Windows
                 {
                     case Field.TypeEnum.Storage:
                         pathsShowString += "\r\n" +
-                            "              " + fo.name + ": http//hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
+                            "              " + fo.name + ": http://hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
                             "              " + fo.name + "_format: png";
                         break;
                     case Field.TypeEnum.Timestamps:
@@ -408,7 +416,7 @@ namespace Build.Laravel.Windows
                 {
                     case Field.TypeEnum.Storage:
                         pathsStoreString += "\r\n" +
-                            "              " + fo.name + ": http//hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
+                            "              " + fo.name + ": http://hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
                             "              " + fo.name + "_format: png";
                         break;
                     case Field.TypeEnum.Timestamps:
