@@ -39,7 +39,7 @@ namespace Build.Laravel.Windows
                 // Each relation adds a required integer foreign key "<snake target>_id" validated
                 // by a custom Check rule class.
                 requestContent += "\r\n" +
-                    "                    '" + Helper.MakeSnakelike(ro.aimModuleObject.name) + "_id' => ['required', 'integer', new Check" + moduleCollection.moduleObject.name + "IdTo" + moduleCollection.moduleObject.name + "],";
+                    "                    '" + Helper.MakeSnakelike(ro.aimModuleObject.name) + "_id' => ['required', 'integer', new Check" + ro.aimModuleObject.name + "IdTo" + moduleCollection.moduleObject.name + "],";
             });
             // The marker comments are kept in the generated PHP so later inserts have a tag to
             // place content above.
@@ -101,7 +101,7 @@ namespace Build.Laravel.Windows
             moduleCollection.fieldObjects.ForEach(fo =>
             {
                 requestContent += "\r\n" +
-                    "            '" + fo.name + "' => '" + fo.description + "',";
+                    "            '" + fo.name + (fo.type == Field.TypeEnum.Storage ? "_id" : "") + "' => '" + fo.description + "',";
             });
             requestContent += "\r\n            //<------ attributes↑\r\n        ];\r\n    }\r\n}\r\n";
 
