@@ -92,14 +92,14 @@ namespace Build.Laravel.Windows
             switch (fieldObject.type)
             {
                 case Field.TypeEnum.Storage:
-                    // The column is assumed to be name + "_id"; an original id of 0 is treated as
-                    // "no previous storage", so nothing is deleted on first assignment.
+                    // The column is assumed to be name + "_id"; a missing original id (a new
+                    // record) or 0 means "no previous storage", so nothing is deleted then.
                     return "\r\n" +
                         "        // 引用" + fieldObject.description + "\r\n" +
                         "        if ($" + moduleNameSmallHump + "->isDirty('" + fieldObject.name + "_id')) {\r\n" +
                         "            $" + moduleNameSmallHump + "->usedStorage('" + fieldObject.name + "_id');\r\n" +
                         "\r\n" +
-                        "            if ($original['" + fieldObject.name + "_id'] != 0) {\r\n" +
+                        "            if (($original['" + fieldObject.name + "_id'] ?? 0) != 0) {\r\n" +
                         "                $" + moduleNameSmallHump + "->deleteStorage($original['" + fieldObject.name + "_id']);\r\n" +
                         "            }\r\n" +
                         "        }\r\n";
