@@ -87,7 +87,7 @@ namespace Build.Tests
 
             string request = Read("app/Http/Requests/Api/UserAddressRequest.php");
             Assert.Contains("class UserAddressRequest extends FormRequest", request);
-            Assert.Contains("'user_id' => ['required', 'integer',", request);
+            Assert.Contains("'user_id' => ['required', 'integer', new CheckUserIdToUserAddress],", request);
             Assert.Contains("'photo_id' => 'sometimes|nullable|integer|exists:resource_storages,id'", request);
             Assert.Contains("Rule::in(UserAddress::PAY_STATUS_CODE_NORMAL, UserAddress::PAY_STATUS_CODE_CLOSE, )", request);
             Assert.Contains("'id' => 'required|integer|exists:user_addresses,id'", request);
@@ -102,6 +102,7 @@ namespace Build.Tests
             Assert.Contains("class UserAddressObserver", observer);
             Assert.Contains("public function saving(UserAddress $userAddress)", observer);
             Assert.Contains("if ($userAddress->isDirty('photo_id')) {", observer);
+            Assert.Contains("if (($original['photo_id'] ?? 0) != 0) {", observer);
             string provider = Read("app/Providers/ObserverProvider.php");
             AssertAbove(provider, "public function boot()", @"\App\Models\UserAddress::observe(\App\Observers\UserAddressObserver::class);", "//<------ observer↑");
         }
@@ -117,6 +118,7 @@ namespace Build.Tests
             AssertAbove(yaml, "\nparameters:", "  UserAddressPayStatus:\r\n", "#<------ parameters↑");
             AssertAbove(yaml, "\ndefinitions:", "  UserAddressPayStatusEnum:\r\n", "#<------ definitions↑");
             Assert.Contains("        $ref: \"#/definitions/User\"", yaml);
+            Assert.Contains("  /user_address/{id}:\r\n    parameters:\r\n      - name: id\r\n        in: path\r\n", yaml);
             Assert.DoesNotContain(": -\r\n", yaml);
         }
 
