@@ -359,7 +359,7 @@ namespace Build.Laravel.Windows
         static string GetPathsUpdate(ModuleCollection moduleCollection)
         {
             // The PUT block uses the same parameter and example rules as POST.
-            string pathsStoreString = "\r\n" +
+            string pathsUpdateString = "\r\n" +
                 "    put:\r\n" +
                 "      tags:\r\n" +
                 "        - " + moduleCollection.moduleObject.name + "\r\n" +
@@ -373,7 +373,7 @@ namespace Build.Laravel.Windows
                 switch (fo.type)
                 {
                     case Field.TypeEnum.Storage:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "        - name: " + fo.name + "_id\r\n" +
                             "          in: formData\r\n" +
                             "          type: integer\r\n" +
@@ -384,7 +384,7 @@ namespace Build.Laravel.Windows
                             "          description: " + fo.description + " 格式";
                         break;
                     case Field.TypeEnum.TinyInteger:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "        - $ref: \"#/parameters/" + moduleCollection.moduleObject.name + Helper.MakeBigHump(fo.name) + "\"";
                         break;
                     case Field.TypeEnum.Primary:
@@ -392,7 +392,7 @@ namespace Build.Laravel.Windows
                     case Field.TypeEnum.SoftDelete:
                         break;
                     default:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "        - name: " + fo.name + "\r\n" +
                             "          in: formData\r\n" +
                             "          type: " + GetFieldType(fo.type) + "\r\n" +
@@ -400,7 +400,7 @@ namespace Build.Laravel.Windows
                         break;
                 }
             });
-            pathsStoreString += "\r\n" +
+            pathsUpdateString += "\r\n" +
                 "      responses:\r\n" +
                 "        200:\r\n" +
                 "          description: 请求成功后返回的信息\r\n" +
@@ -415,35 +415,35 @@ namespace Build.Laravel.Windows
                 switch (fo.type)
                 {
                     case Field.TypeEnum.Storage:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "              " + fo.name + ": http://hangzhou.oss.aliyun.com/" + Helper.RandomNumber() + "\r\n" +
                             "              " + fo.name + "_format: png";
                         break;
                     case Field.TypeEnum.Timestamps:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "              created_at: " + GetFieldExample(fo.type) + "\r\n" +
                             "              updated_at: " + GetFieldExample(fo.type);
                         break;
                     case Field.TypeEnum.Primary:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "              " + fo.name + ": " + GetFieldExample(fo.type);
                         break;
                     case Field.TypeEnum.SoftDelete:
                         break;
                     default:
-                        pathsStoreString += "\r\n" +
+                        pathsUpdateString += "\r\n" +
                             "              " + fo.name + ": " + GetFieldExample(fo.type);
                         break;
                 }
             });
-            return pathsStoreString;
+            return pathsUpdateString;
         }
 
         static string GetPathsDestroy(ModuleCollection moduleCollection)
         {
             // The delete response is fixed and does not depend on any fields; it references the
             // shared Res and Mes definitions.
-            string pathsStoreString = "\r\n" +
+            return "\r\n" +
                 "    delete:\r\n" +
                 "      tags:\r\n" +
                 "        - " + moduleCollection.moduleObject.name + "\r\n" +
@@ -465,7 +465,6 @@ namespace Build.Laravel.Windows
                 "            example:\r\n" +
                 "              res: 0\r\n" +
                 "              mes: 1";
-            return pathsStoreString;
         }
 
         /// <summary>
