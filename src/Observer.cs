@@ -17,7 +17,7 @@ namespace Build.Laravel.Windows
         /// </summary>
         public static void Build(ModuleCollection moduleCollection, bool fullBuild, string projectSrc)
         {
-            if (fullBuild || moduleCollection.moduleObject.build == Models.Module.BuildEnum.Yes)
+            if (fullBuild || moduleCollection.moduleObject.build == Module.BuildEnum.Yes)
             {
                 FullBuild(moduleCollection, projectSrc);
             }

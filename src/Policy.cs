@@ -8,7 +8,7 @@ namespace Build.Laravel.Windows
     /// </summary>
     public static class Policy
     {
-        public static void Build(Models.ModuleObject moduleObject, bool fullBuild, string projectSrc)
+        public static void Build(ModuleObject moduleObject, bool fullBuild, string projectSrc)
         {
             // Here the module's build flag alone also triggers generation, unlike Observer, which
             // additionally requires the flag inside FullBuild.
@@ -23,7 +23,7 @@ namespace Build.Laravel.Windows
         /// </summary>
         /// <param name="moduleObject"></param>
         /// <param name="projectSrc"></param>
-        static void FullBuild(Models.ModuleObject moduleObject, string projectSrc)
+        static void FullBuild(ModuleObject moduleObject, string projectSrc)
         {
             string name = moduleObject.name;
             // The small-hump name is used as the PHP variable for the model in every method

@@ -9,7 +9,7 @@ namespace Build.Laravel.Windows
     /// </summary>
     public static class Request
     {
-        public static void Build(ModuleCollection moduleCollection, Models.Setting setting, bool fullBuild, string projectSrc)
+        public static void Build(ModuleCollection moduleCollection, Setting setting, bool fullBuild, string projectSrc)
         {
             // A full build always regenerates the file, while an incremental build does so only
             // for modules whose build flag is Yes.
