@@ -51,7 +51,7 @@ namespace Build.Laravel.Windows
                     "\r\n     * show" +
                     "\r\n     *" +
                     "\r\n     * @param User $user" +
-                    "\r\n     * @param  " + name + "  $" + nameSmallHump + "" +
+                    "\r\n     * @param  " + name + "  $" + nameSmallHump +
                     "\r\n     * @return mixed" +
                     "\r\n     */" +
                     "\r\n    public function view(User $user, " + name + " $" + nameSmallHump + "): bool" +
@@ -76,7 +76,7 @@ namespace Build.Laravel.Windows
                     "\r\n     * edit, update" +
                     "\r\n     *" +
                     "\r\n     * @param User $user" +
-                    "\r\n     * @param  " + name + "  $" + nameSmallHump + "" +
+                    "\r\n     * @param  " + name + "  $" + nameSmallHump +
                     "\r\n     * @return mixed" +
                     "\r\n     */" +
                     "\r\n    public function update(User $user, " + name + " $" + nameSmallHump + "): bool" +
@@ -89,7 +89,7 @@ namespace Build.Laravel.Windows
                     "\r\n     * destroy" +
                     "\r\n     *" +
                     "\r\n     * @param User $user" +
-                    "\r\n     * @param  " + name + "  $" + nameSmallHump + "" +
+                    "\r\n     * @param  " + name + "  $" + nameSmallHump +
                     "\r\n     * @return mixed" +
                     "\r\n     */" +
                     "\r\n    public function delete(User $user, " + name + " $" + nameSmallHump + "): bool" +
@@ -102,7 +102,7 @@ namespace Build.Laravel.Windows
                     "\r\n     * Determine whether the user can restore the model." +
                     "\r\n     *" +
                     "\r\n     * @param User $user" +
-                    "\r\n     * @param  " + name + "  $" + nameSmallHump + "" +
+                    "\r\n     * @param  " + name + "  $" + nameSmallHump +
                     "\r\n     * @return mixed" +
                     "\r\n     */" +
                     "\r\n    public function restore(User $user, " + name + " $" + nameSmallHump + "): bool" +
@@ -115,7 +115,7 @@ namespace Build.Laravel.Windows
                     "\r\n     * Determine whether the user can permanently delete the model." +
                     "\r\n     *" +
                     "\r\n     * @param User $user" +
-                    "\r\n     * @param  " + name + "  $" + nameSmallHump + "" +
+                    "\r\n     * @param  " + name + "  $" + nameSmallHump +
                     "\r\n     * @return mixed" +
                     "\r\n     */" +
                     "\r\n    public function forceDelete(User $user, " + name + " $" + nameSmallHump + "): bool" +
