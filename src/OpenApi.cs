@@ -145,7 +145,7 @@ namespace Build.Laravel.Windows
         static string GetPathsIndex(ModuleCollection moduleCollection)
         {
             // The path is the snake_case module name; for example, "UserAddress" gives
-            // "/user_address" if MakeSnakelike behaves as its name reads.
+            // "/user_address".
             string pathsIndexString = "\r\n" +
                 "  /" + Helper.MakeSnakelike(moduleCollection.moduleObject.name) + ":\r\n" +
                 "    get:\r\n" +
